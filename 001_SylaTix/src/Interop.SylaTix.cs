@@ -168,6 +168,37 @@ namespace SylaTix {
         bool HasPreview();
     }
     
+    [System.Runtime.InteropServices.GuidAttribute("814AC4DE-0012-4AE4-821D-BA13441CCEA0")]
+    [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
+    [System.Runtime.InteropServices.ComImport()]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(4096)))]
+    public interface _IShell_PreviewFileEvents {
+    }
+    
+    [System.Runtime.InteropServices.ComEventInterfaceAttribute(typeof(_IShell_PreviewFileEvents), typeof(_IShell_PreviewFileEvents_EventProvider))]
+    [System.Runtime.InteropServices.ComVisibleAttribute(false)]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(16)))]
+    public interface _IShell_PreviewFileEvents_Event {
+    }
+    
+    [System.Runtime.InteropServices.GuidAttribute("5643CFDF-B452-4E87-B5FE-39F5AEBCBD0D")]
+    [System.Runtime.InteropServices.CoClassAttribute(typeof(Shell_FileTypesClass))]
+    [System.Runtime.InteropServices.ComImport()]
+    public interface Shell_FileTypes : IShell_FileTypes {
+    }
+    
+    [System.Runtime.InteropServices.GuidAttribute("4647ABCF-0F8B-4EF6-94EB-704D2708D454")]
+    [System.Runtime.InteropServices.CoClassAttribute(typeof(Shell_FolderBrowseClass))]
+    [System.Runtime.InteropServices.ComImport()]
+    public interface Shell_FolderBrowse : IShell_FolderBrowse {
+    }
+    
+    [System.Runtime.InteropServices.GuidAttribute("BCEB26B4-E3F6-45E7-B3DD-FBC41C433AAC")]
+    [System.Runtime.InteropServices.CoClassAttribute(typeof(Shell_PreviewFileClass))]
+    [System.Runtime.InteropServices.ComImport()]
+    public interface Shell_PreviewFile : IShell_PreviewFile, _IShell_PreviewFileEvents_Event {
+    }
+    
     [System.Runtime.InteropServices.GuidAttribute("A1AE399D-FBD9-4A1A-83D9-7065F784496C")]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.ComImport()]

@@ -45,6 +45,22 @@ namespace SylaTix
 			// Throws InvalidCastException unless the object exposes a connection-point container.
 			this.m_ConnectionPointContainer = (System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)container;
 		}
+		public void Finalize()
+		{
+			lock (this)
+			{
+				if (m_ConnectionPoint == null)
+				{
+					return;
+				}
+				foreach (_IShell_PreviewFileEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+				{
+					m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+				}
+				Marshal.ReleaseComObject(m_ConnectionPoint);
+				m_ConnectionPoint = null;
+			}
+		}
 		public void Dispose()
 		{
 			Finalize();

@@ -368,11 +368,12 @@ namespace SearchAssist
                          //Look for Right Parenthesis in the middle
                          if (workText.Length > 0)
                          {
-                             // Splits a trailing ')' off a word, so "doc)" gives "doc" and ")".
+                             // Splits the trailing ')' run off a word, so "doc)" gives "doc" and ")",
+                             // and "doc))" gives "doc" and "))".
                              if (workText.IndexOf(')') > 0)
                              {
                                  ParsedColumns.Add(workText.Substring(0, workText.IndexOf(')')));
-                                 ParsedColumns.Add(workText.Substring(workText.IndexOf(')'), workText.Length - workText.LastIndexOf(')')));
+                                 ParsedColumns.Add(workText.Substring(workText.IndexOf(')'), workText.LastIndexOf(')') - workText.IndexOf(')') + 1));
                                  workText = workText.Substring(workText.LastIndexOf(')') + 1);
                              }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using System.Windows.Media;
 
 
 
@@ -15,6 +16,18 @@ namespace SearchAssist
         public string m_LastIssuedSearchText = string.Empty;
 
         public string ErrorFileName = string.Empty;
+
+        /// <summary>
+        /// Sets the application brushes from the saved colour scheme, which OptionsWindow saves.
+        /// </summary>
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            SearchAssist.Properties.Settings settings = new SearchAssist.Properties.Settings();
+            Resources["app_BackgroundBrush"] = new SolidColorBrush((Color)ColorConverter.ConvertFromString(settings.s_ColorBackground));
+            Resources["app_ForegroundBrush"] = new SolidColorBrush((Color)ColorConverter.ConvertFromString(settings.s_ColorForeground));
+            Resources["app_HiBackgroundBrush"] = new SolidColorBrush((Color)ColorConverter.ConvertFromString(settings.s_ColorHiliteBackground));
+            base.OnStartup(e);
+        }
 
         private void Application_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {

@@ -19,6 +19,21 @@ namespace SearchAssist
     {
         #region Class Variables
 
+        /// <summary>
+        /// The grid's column numbers, as ResetControl lists them.
+        /// </summary>
+        public enum ControlCols
+        {
+            LEFT_PAREN = 0,
+            PROPERTY = 1,
+            OPERATOR = 2,
+            VALUE = 3,
+            RIGHT_PAREN = 4,
+            CONJUNCTION = 5,
+            REMOVE_ROW = 6,
+            ADD_ROW = 7,
+        }
+
         // Colection objects for properties and file types
         public static File_Properties m_FPC = null;
         /// <summary>

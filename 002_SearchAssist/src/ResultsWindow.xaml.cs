@@ -33,6 +33,25 @@ namespace SearchAssist
         {
             InitializeComponent();
             m_Search = s;
+
+            // The rows are read here, while the reader is still open: SubmitAQSSearch closes it as
+            // soon as Show returns.
+            List<Search_Result> results = new List<Search_Result>();
+            while (s.m_SearchResultQueryResults.Read())
+            {
+                String subject = String.Empty;
+                if ((s.m_SubjectOrdinalColumn != -1) &&
+                    (s.m_SearchResultQueryResults.IsDBNull(s.m_SubjectOrdinalColumn) == false))
+                {
+                    subject = s.m_SearchResultQueryResults.GetValue(s.m_SubjectOrdinalColumn).ToString();
+                }
+                results.Add(new Search_Result(s.m_SearchResultQueryResults["System.ItemUrl"].ToString(), subject));
+            }
+            m_ResultsDataGrid.ItemsSource = results;
+
+            // The width that OnClosing saved for the results list side of the splitter.
+            Settings settings = new Settings();
+            m_ResultsGrid.ColumnDefinitions[0].Width = settings.s_ResultsNameColumnLength;
         }
 
         /// <summary>

@@ -934,7 +934,7 @@ namespace SearchAssist
 
                 for (int r = 1; r < limit; r++)
                 {
-                    InsertRowBtn InsRBtn = new InsertRowBtn(r, (int)ControlCols.REMOVE_ROW, m_SearchGrid, this);
+                    InsertRowBtn InsRBtn = new InsertRowBtn(r, (int)ControlCols.ADD_ROW, m_SearchGrid, this);
                     InsRBtn.Click += new RoutedEventHandler(OnClickInsertRowButton);
                     Grid.SetColumn(InsRBtn, (int)ControlCols.ADD_ROW);
                     Grid.SetRow(InsRBtn, r);
@@ -2768,7 +2768,7 @@ namespace SearchAssist
                 //
                 if (OpenReadFile(myOpenFileDialog.FileName) == true)
                 {
-                    userSettings.s_LastOpenDir = Path.GetFullPath(myOpenFileDialog.FileName);
+                    userSettings.s_LastOpenDir = Path.GetFullPath(Path.GetDirectoryName(myOpenFileDialog.FileName));
                     userSettings.Save();
 
                     m_LastFile = Path.GetFileNameWithoutExtension(myOpenFileDialog.FileName);
