@@ -39,7 +39,7 @@ namespace SearchAssist.Tests
         {
             AQS_Parser parser = new AQS_Parser("(System.Subject:=\"plans OR (draft)\")");
 
-            Assert.Equal(1, parser.Items.Count);
+            Assert.Single(parser.Items);
             AQS_Parser.Parsed_Row row = (AQS_Parser.Parsed_Row)parser.Items[0];
             Assert.Equal("System.Subject", row.PropertyName);
             Assert.Equal("plans OR (draft)", row.ValueText);
