@@ -40,8 +40,7 @@ namespace SearchAssist
             while (s.m_SearchResultQueryResults.Read())
             {
                 String subject = String.Empty;
-                if ((s.m_SubjectOrdinalColumn != -1) &&
-                    (s.m_SearchResultQueryResults.IsDBNull(s.m_SubjectOrdinalColumn) == false))
+                if (s.m_SubjectOrdinalColumn != -1)
                 {
                     subject = s.m_SearchResultQueryResults.GetValue(s.m_SubjectOrdinalColumn).ToString();
                 }
