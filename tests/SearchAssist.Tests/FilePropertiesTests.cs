@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using SearchAssist;
 using Xunit;
 
@@ -6,7 +8,7 @@ namespace SearchAssist.Tests
 {
     /// <summary>
     /// Values in a query: File_Properties.FormatTextForAQS turns what the grid shows into what AQS
-    /// stores.
+    /// stores; the results window's preview lines come from GePreviewPropertyValues.
     /// </summary>
     public class FilePropertiesTests
     {
@@ -21,6 +23,34 @@ namespace SearchAssist.Tests
         public void FormatsValueForAQS(string value, string property, string expected)
         {
             Assert.Equal(expected, s_Properties.FormatTextForAQS(value, property));
+        }
+
+        [Fact]
+        public void PreviewLinesSkipSizeAndDatesAndEmptyValues()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "notes.txt");
+            File.WriteAllText(file, "x");
+
+            try
+            {
+                Search_Result r = new Search_Result("file:" + file, String.Empty);
+                List<string> vals = new List<string>();
+
+                s_Properties.GePreviewPropertyValues(r.Store + ":" + r.Path + r.URLName,
+                                                     "prop:*System.ItemNameDisplay;System.Size;System.Title;System.FileExtension",
+                                                     ref vals);
+
+                Assert.Equal(8, vals.Count);
+                Assert.Equal("Name : notes.txt", vals[0]);
+                Assert.Equal("File extension : .txt", vals[1]);
+                Assert.Equal(String.Empty, vals[2]);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
         }
     }
 }
