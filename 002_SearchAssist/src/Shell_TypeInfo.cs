@@ -3,20 +3,18 @@ using System;
 namespace SearchAssist
 {
     /// <summary>
-    /// One file type known to the shell: its extension, such as .txt, its description and its
-    /// icon index.
+    /// One file type known to the shell: its extension, such as .txt, and its description. The
+    /// loader hands the type's icon index too; nothing shows it, so it is not kept.
     /// </summary>
     public class Shell_TypeInfo
     {
         private String m_Extension;
         private String m_Description;
-        private int m_Icon;
 
         public Shell_TypeInfo(String extension, String description, int icon)
         {
             m_Extension = extension;
             m_Description = description;
-            m_Icon = icon;
         }
 
         public String Extension
