@@ -265,9 +265,15 @@ namespace SearchAssist
                              }
                              inQuote = true;
                              whole_quote = textToParse[i].Substring(startQuote);
-                             if (whole_quote.IndexOf('"', 1) > -1)
+                             // A phrase that closes in the same token is added at once, with the
+                             // text after its closing quote as its own column, so `"a=b")` gives
+                             // `"a=b"` and `)`.
+                             int endQuote = whole_quote.IndexOf('"', 1);
+                             if (endQuote > -1)
                              {
                                  inQuote = false;
+                                 WorkColumns.Add(whole_quote.Substring(0, endQuote + 1));
+                                 WorkColumns.Add(whole_quote.Substring(endQuote + 1));
                              }
                          }
                          else
@@ -498,14 +504,15 @@ namespace SearchAssist
 
                  if (m_Location != string.Empty)
                  {
-                     // The first three characters of the collected location are dropped.
-                     m_Location = m_Location.Substring(3).Replace('"', ' ').Trim();
+                     // The first three characters of the collected location ("in ") are dropped,
+                     // or all of a shorter one.
+                     m_Location = m_Location.Substring(Math.Min(3, m_Location.Length)).Replace('"', ' ').Trim();
 
                      //If this is a drive path missing a trailing slash
-                     if (m_Location.Substring(1, 1) == " " && m_Location.Substring(2, 1) == "\\")
+                     if (m_Location.Length > 2 && m_Location.Substring(1, 1) == " " && m_Location.Substring(2, 1) == "\\")
                      {
                          // Rejoins a drive letter split at its colon, so "C \Docs" becomes
-                         // "C:\Docs". The test needs at least three characters left after the cut.
+                         // "C:\Docs".
                          m_Location = m_Location.Substring(0, 1) + ':' + m_Location.Substring(2);
                      }
 

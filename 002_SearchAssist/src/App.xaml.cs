@@ -33,7 +33,9 @@ namespace SearchAssist
         {
 
             CreateExceptionReport(e.Exception,"A Fatal Exception has occured !\n Search Assist will exit.");
-            // ShowDialog blocks, so shutdown starts only after the error window is closed.
+            // ShowDialog blocks, so shutdown starts only after the error window is closed. The
+            // exception counts as handled, so the program shuts down instead of crashing.
+            e.Handled = true;
             Shutdown();
         }
 

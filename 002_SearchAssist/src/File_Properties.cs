@@ -213,7 +213,7 @@ namespace SearchAssist
                 names.Add("savedsearch");
             }
 
-            if (name == "link")
+            if (name == "Link")
             {
                 names.Add("feed");
                 names.Add("communication");
@@ -258,28 +258,37 @@ namespace SearchAssist
 
         public string FormatSize(string s)
         {
-            long num = 0;
+            decimal num = 0;
+            string text = s;
 
-            if ((s.Substring(s.Length - 1, 1) == "B") || (s.Substring(s.Length - 1, 1) == "b"))
-                    s = s.Substring(0, s.Length - 1).Trim();
+            // A number that does not convert, or a unit with no number, is passed on as typed.
+            try
+            {
+                if ((s.Substring(s.Length - 1, 1) == "B") || (s.Substring(s.Length - 1, 1) == "b"))
+                        s = s.Substring(0, s.Length - 1).Trim();
 
-            if ((s.Substring(s.Length - 1, 1) == "K") || (s.Substring(s.Length - 1, 1) == "k"))
-            {
-                num = System.Convert.ToInt64(s.Substring(0, s.Length - 1).Trim());
-                num = num * 1000;
-                return num.ToString();
+                if ((s.Substring(s.Length - 1, 1) == "K") || (s.Substring(s.Length - 1, 1) == "k"))
+                {
+                    num = System.Convert.ToDecimal(s.Substring(0, s.Length - 1).Trim());
+                    num = num * 1000;
+                    return ((long)num).ToString();
+                }
+                else if ((s.Substring(s.Length - 1, 1) == "M") || (s.Substring(s.Length - 1, 1) == "m"))
+                {
+                    num = System.Convert.ToDecimal(s.Substring(0, s.Length - 1).Trim());
+                    num = num * 1000 * 1000;
+                    return ((long)num).ToString();
+                }
+                else if ((s.Substring(s.Length - 1, 1) == "G") || (s.Substring(s.Length - 1, 1) == "g"))
+                {
+                    num = System.Convert.ToDecimal(s.Substring(0, s.Length - 1).Trim());
+                    num = num * 1000 * 1000 * 1000;
+                    return ((long)num).ToString();
+                }
             }
-            else if ((s.Substring(s.Length - 1, 1) == "M") || (s.Substring(s.Length - 1, 1) == "m"))
+            catch (System.Exception)
             {
-                num = System.Convert.ToInt64(s.Substring(0, s.Length - 1).Trim());
-                num = num * 1000 * 1000;
-                return num.ToString();
-            }
-            else if ((s.Substring(s.Length - 1, 1) == "G") || (s.Substring(s.Length - 1, 1) == "g"))
-            {
-                num = System.Convert.ToInt64(s.Substring(0, s.Length - 1).Trim());
-                num = num * 1000 * 1000 * 1000;
-                return num.ToString();
+                return text;
             }
 
             return s;
@@ -294,6 +303,7 @@ namespace SearchAssist
             long index = 0;
 
             long ret = 0;
+            string text = s;
 
             if (s.IndexOf(':') == -1)
                 return s;
@@ -313,7 +323,7 @@ namespace SearchAssist
                 }
                 catch
                 {
-                    return s;
+                    return text;
                 }
 
                 index++;
@@ -337,7 +347,7 @@ namespace SearchAssist
             }
 
             if ((hrs > 24) || (min > 60) || (sec > 60))
-                return s;
+                return text;
             else
                 ret = (((hrs * 3600) + (min * 60) + sec) * 10000000); // get it to 100 nanosecond intervals.
 

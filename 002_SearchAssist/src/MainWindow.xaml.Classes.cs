@@ -51,6 +51,12 @@ namespace SearchAssist
         public static BitmapSource m_DefaultTypeImage = null;
 
         /// <summary>
+        /// Frees a GDI bitmap from GetHbitmap once CreateBitmapSourceFromHBitmap has copied it.
+        /// </summary>
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
+        /// <summary>
         /// The threads are kept so code can test IsAlive before using the loaded data.
         /// </summary>
         public static Thread m_LoadFilePropertiesThread = null;
@@ -1250,6 +1256,9 @@ namespace SearchAssist
                     // True on the left.
                     FlowDirection = FlowDirection.RightToLeft;
                     Orientation = Orientation.Horizontal;
+                    // Each row's pair is a group of its own, so checking one row leaves the others
+                    // as they are.
+                    True.GroupName = False.GroupName = "TrueFalseGroup" + Guid.NewGuid().ToString();
                     Children.Add(False);
                     Children.Add(True);
                 }
@@ -1411,6 +1420,7 @@ namespace SearchAssist
                     icoRect.Width = SearchAssist.Properties.Resources.SearchFolderHS.Width;
                     icoRect.Height = SearchAssist.Properties.Resources.SearchFolderHS.Height;
                     BitmapSource WinIcon = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, (IntPtr)0, icoRect, BitmapSizeOptions.FromEmptyOptions());
+                    DeleteObject(hBitmap);
                     Image _image = new Image();
                     _image.Source = WinIcon;
                     Content = _image;
@@ -1599,6 +1609,7 @@ namespace SearchAssist
                     icoRect.Width = SearchAssist.Properties.Resources.SearchFolderHS.Width;
                     icoRect.Height = SearchAssist.Properties.Resources.SearchFolderHS.Height;
                     BitmapSource WinIcon = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, (IntPtr)0, icoRect, BitmapSizeOptions.FromEmptyOptions());
+                    DeleteObject(hBitmap);
                     Image _image = new Image();
                     _image.Source = WinIcon;
                     Content = _image;

@@ -454,7 +454,7 @@ namespace SearchAssist
 				}
 				if (Application.Current.TryFindResource("app_HiBackgroundBrush") != null)
 				{
-					Application.Current.Resources["app_HiBackgroundBrush"] = new SolidColorBrush(SystemColors.HighlightColor);
+					Application.Current.Resources["app_HiBackgroundBrush"] = new SolidColorBrush(SystemColors.ControlLightColor);
 				}
 			}
 

@@ -21,7 +21,7 @@ namespace SearchAssist
                     {
                         base.InsertItem(i,new Recent_File(RecentFile,i));
                         ++i;
-                        if (i > MySettings.s_RecentMAX)
+                        if (i >= MySettings.s_RecentMAX)
                             break;
                     }
                 }

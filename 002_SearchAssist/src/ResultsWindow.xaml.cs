@@ -114,6 +114,13 @@ namespace SearchAssist
 
         private void OnClosing(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            if (m_PrevHost != null && m_PrevHost.m_Preview != null)
+            {
+                // CleanUp runs on every way of closing, while the hosted preview window still
+                // exists.
+                m_PrevHost.m_Preview.CleanUp();
+            }
+
             /** Save Window Placement **/
             System.Windows.Interop.WindowInteropHelper helper =
                             new System.Windows.Interop.WindowInteropHelper(this);
@@ -263,6 +270,12 @@ namespace SearchAssist
                     m_ResultsPreviewHost.Child = m_PrevHost;
                 }
 
+                // Cleared first, so a mail item or a missing file shows no size or dates from the
+                // previous item.
+                m_SizeTxt.Text = String.Empty;
+                m_ModifiedTxt.Text = String.Empty;
+                m_AccessTxt.Text = String.Empty;
+
                 if (m_Result.Store == "file")
                 {
                     // Only file-store items are looked up on disk.
@@ -270,9 +283,9 @@ namespace SearchAssist
                     if (fi.Exists == true)
                     {
                         m_SizeTxt.Text = "Size : " + fi.Length.ToString();
+                        m_ModifiedTxt.Text = "Modfied : " + fi.LastWriteTime.ToShortDateString();
+                        m_AccessTxt.Text = "Accessed : " + fi.LastAccessTime.ToShortDateString();
                     }
-                    m_ModifiedTxt.Text = "Modfied : " + fi.LastWriteTime.ToShortDateString();
-                    m_AccessTxt.Text = "Accessed : " + fi.LastAccessTime.ToShortDateString();
                 }
 
                 // All eight lines are cleared first, so an item without preview properties shows
@@ -379,6 +392,7 @@ namespace SearchAssist
                 p.StartInfo.UseShellExecute = true;
 
                 p.Start();
+                p.Dispose();
             }
             catch (System.Exception)
             {
@@ -391,11 +405,6 @@ namespace SearchAssist
 
         private void OnCloseBtn_Click(object sender, RoutedEventArgs e)
         {
-            if (m_PrevHost != null && m_PrevHost.m_Preview != null)
-            {
-                // CleanUp runs before Close, while the hosted preview window still exists.
-                m_PrevHost.m_Preview.CleanUp();
-            }
             ((Window)this).Close();
         }
     }

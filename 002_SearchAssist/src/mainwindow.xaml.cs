@@ -66,6 +66,7 @@ namespace SearchAssist
             icoRect.Height = 16;
             IntPtr hBitmap =  SearchAssist.Properties.Resources.SearchFolderHS.GetHbitmap(); 
             m_DefaultTypeImage = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, (IntPtr)0, icoRect, BitmapSizeOptions.FromEmptyOptions());
+            DeleteObject(hBitmap);
 
             // m_AQSSearch must exist before the first row is added, because OperatorComboBox fills
             // its items from m_AQSSearch.m_OperatorsText.
@@ -789,7 +790,11 @@ namespace SearchAssist
                     ValueComboBox VCmb = GetControlAtRowColumn(row, (int)ControlCols.VALUE) as ValueComboBox;
                     Added = new List<String>();
                     Removed = new List<String>();
-                    Removed.Add(VCmb.Items[VCmb.SelectedIndex].ToString());
+                    // A kind row with no kind chosen yet holds no reference to drop.
+                    if (VCmb.SelectedIndex > -1)
+                    {
+                        Removed.Add(VCmb.Items[VCmb.SelectedIndex].ToString());
+                    }
 
                     KindReset(PCmb, Added, Removed); 
                     row = PCmb.row;
@@ -1460,7 +1465,7 @@ namespace SearchAssist
 
             for (int i = 0; i < SearchWordsArray.Length; i++)
             {
-                if (BadStartCharacters.IndexOf(SearchWordsArray[i]) > -1)
+                if (BadStartCharacters.IndexOf(SearchWordsArray[i][0]) > -1)
                 {
                     SearchWordsArray[i] = String.Empty;
                     IsIllegal = true;
@@ -2078,19 +2083,27 @@ namespace SearchAssist
         {
             // 0 shows the menu; 1 and 2 hide it, and under 2 (auto-hide) OnKeyDown shows it again
             // on Alt. m_MenuOffset feeds the grid growth check. The two minimum heights differ by
-            // the menu's 20: 380 against 360.
+            // the menu's 20: 380 against 360, and the window grows or shrinks by 20 only when the
+            // menu really appears or goes.
             if (menuShow == 0)
             {
+                if (m_SAMainMenu.Visibility != Visibility.Visible)
+                {
+                    this.Height += 20;
+                }
                 m_SAMainMenu.Visibility = Visibility.Visible;
                 m_MenuOffset = m_MenuHeight;
                 this.MinHeight = m_WindowHeightWithMenu;
             }
             else // if (menuShow == 1) or 2
             {
+                if (m_SAMainMenu.Visibility == Visibility.Visible)
+                {
+                    this.Height -= 20;
+                }
                 m_SAMainMenu.Visibility = Visibility.Collapsed;
                 m_MenuOffset = 0;
                 this.MinHeight = m_WindowHeightNoMenu;
-                this.Height -= 20;
             }
         }
 
@@ -2137,19 +2150,25 @@ namespace SearchAssist
             OptionsWindow optsWnd = new OptionsWindow();
             optsWnd.ShowDialog();
 
-            // Settings are read again after the dialog; the flags are applied again and the row
-            // buttons redrawn.
+            // Settings are read again after the dialog; the flags are applied again, and the row
+            // buttons are added or removed where their setting differs from what is shown.
             Properties.Settings userSettings = new Properties.Settings();
 
             m_AutoDeleteByKind = userSettings.s_AutoDeleteByKind;
             m_PromptOnAutoDelete = userSettings.s_PromptOnAutoDelete;
 
-            m_ShowDeleteRowButtons = userSettings.s_DeleteButtonsOn;
-            m_ShowDeleteBtnsMenuItem.IsChecked = m_ShowDeleteRowButtons;
-            ToggleDeleteRowButtons();
-            m_ShowInsertRowButtons = userSettings.s_InsertButtonsOn;
-            m_ShowInsertBtnsMenuItem.IsChecked = m_ShowInsertRowButtons;
-            ToggleInsertRowButtons();
+            if (userSettings.s_DeleteButtonsOn != m_ShowDeleteRowButtons)
+            {
+                m_ShowDeleteRowButtons = userSettings.s_DeleteButtonsOn;
+                m_ShowDeleteBtnsMenuItem.IsChecked = m_ShowDeleteRowButtons;
+                ToggleDeleteRowButtons();
+            }
+            if (userSettings.s_InsertButtonsOn != m_ShowInsertRowButtons)
+            {
+                m_ShowInsertRowButtons = userSettings.s_InsertButtonsOn;
+                m_ShowInsertBtnsMenuItem.IsChecked = m_ShowInsertRowButtons;
+                ToggleInsertRowButtons();
+            }
 
             SetButtonBehaviors(userSettings.s_DefaultSendSearchTo,
                                userSettings.s_EscKeyBehavior);
@@ -2417,11 +2436,12 @@ namespace SearchAssist
 
         private void ClearSearchNoPrompts()
         {
-            // Rows after 1 are dropped first, then row 1's cells in columns 0 to 5 are removed.
-            // The delete and insert buttons in columns 6 and 7 stay.
+            // Rows after 1 are dropped first, then row 1's cells in columns 0 to 6 are removed;
+            // AddSearchControls puts the delete button back when it is shown. The insert button in
+            // column 7 stays.
             SearchGridRemoveRowsAfter(1);
 
-            for (int i = 0; i < (int)ControlCols.REMOVE_ROW; i++)
+            for (int i = 0; i <= (int)ControlCols.REMOVE_ROW; i++)
             {
                 RemoveControlAtRowColumn(1, i);
             }

@@ -16,6 +16,8 @@ namespace SearchAssist.Tests
 
         [Theory]
         [InlineData("5 KB", "System.Size", "5000")]
+        [InlineData("1.5 MB", "System.Size", "1500000")]
+        [InlineData("KB", "System.Size", "KB")]
         [InlineData("1:02:03", "System.Media.Duration", "37230000000")]
         [InlineData("Document", "System.Kind", "document")]
         [InlineData("Saved Search", "System.Kind", "Saved Search")]

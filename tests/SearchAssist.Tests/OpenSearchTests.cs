@@ -46,6 +46,26 @@ namespace SearchAssist.Tests
         }
 
         [Fact]
+        public void QuotedValueInOneTokenIsKept()
+        {
+            AQS_Parser parser = new AQS_Parser("(System.Title:=\"a=b\") in C:\\Docs");
+
+            AQS_Parser.Parsed_Row row = (AQS_Parser.Parsed_Row)parser.Items[0];
+            Assert.Equal("=", row.Operator);
+            Assert.Equal("a=b", row.ValueText);
+            Assert.Equal(")", row.RightParenText);
+            Assert.Equal(" in C:\\Docs", row.Location);
+        }
+
+        [Theory]
+        [InlineData("ab")]
+        [InlineData("abcd")]
+        public void ShortRowWithoutConjunctionParses(string text)
+        {
+            Assert.Single(new AQS_Parser(text).Items);
+        }
+
+        [Fact]
         public void RowWithoutItsLeftParenthesisThrows()
         {
             Exception e = Assert.Throws<Exception>(() => new AQS_Parser("red System.Kind:=document)"));
