@@ -102,9 +102,9 @@ namespace SearchAssist
         /// <summary>
         /// Instances whose start methods serve as the thread entry points in the constructor.
         /// </summary>
-        private LoadFileProperties m_LdFp = new LoadFileProperties();
-        private LoadShellTypes m_LdSt = new LoadShellTypes();
-        private ProcessShellKindStrings m_PcSks = new ProcessShellKindStrings();
+        private LoadFileProperties m_LoadFileProperties = new LoadFileProperties();
+        private LoadShellTypes m_LoadShellTypes = new LoadShellTypes();
+        private ProcessShellKindStrings m_ProcessShellKindStrings = new ProcessShellKindStrings();
 
         #endregion
         #region File Properties Loader and Kind Processor Class Bodies - LoadFileProperties(), LoadShellTypes() 

@@ -37,10 +37,10 @@ namespace SearchAssist
         {
             // The WSearch service is checked before any window work. If it is stopped and cannot
             // be started, the user is told and application shutdown is requested.
-            Shell32.ShellClass FVSE = new Shell32.ShellClass();
-            if ((bool)FVSE.IsServiceRunning("WSearch") == false)
+            Shell32.ShellClass Shell = new Shell32.ShellClass();
+            if ((bool)Shell.IsServiceRunning("WSearch") == false)
             {
-                if ((bool)FVSE.ServiceStart("WSearch", false) == false)
+                if ((bool)Shell.ServiceStart("WSearch", false) == false)
                 {
                     MessageBox.Show("The Windows Search Service is not running and could not be started !",
                         "Search Service Error", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -136,16 +136,16 @@ namespace SearchAssist
             // load the shell types (names, descriptions and icons), and process the
             // shell kind strings attached to the properties.
             //
-            m_LoadFilePropertiesThread = new Thread(new ThreadStart(m_LdFp.LoadFileProperties_Start));
+            m_LoadFilePropertiesThread = new Thread(new ThreadStart(m_LoadFileProperties.LoadFileProperties_Start));
             // File properties and shell types load in parallel. The kind strings thread spins
             // until both have finished, because it reads m_SFT and m_FPC. Code that needs all
             // three therefore only has to wait for m_ProcessShellKindStringsThread.
             m_LoadFilePropertiesThread.Start();
 
-            m_LoadShellTypesThread = new Thread(new ThreadStart(m_LdSt.LoadShellTypes_Start));
+            m_LoadShellTypesThread = new Thread(new ThreadStart(m_LoadShellTypes.LoadShellTypes_Start));
             m_LoadShellTypesThread.Start();
 
-            m_ProcessShellKindStringsThread = new Thread(new ThreadStart(m_PcSks.ProcessShellKindStrings_Start));
+            m_ProcessShellKindStringsThread = new Thread(new ThreadStart(m_ProcessShellKindStrings.ProcessShellKindStrings_Start));
             m_ProcessShellKindStringsThread.Start();
 
             // ApplicationSettingsBase.Upgrade copies settings saved by an earlier application
@@ -226,8 +226,8 @@ namespace SearchAssist
 
             WindowInteropHelper helper = new WindowInteropHelper(this);
             // Placement is read under the key "Main", which is the same key OnClosing writes with.
-            WinPlacement m_WinPlace = new WinPlacement(helper.Handle, "Main");
-            m_WinPlace.ReadWindowPlacement();
+            WinPlacement WinPlace = new WinPlacement(helper.Handle, "Main");
+            WinPlace.ReadWindowPlacement();
 
             // The menu mode also sets m_MenuOffset, which the row-adding code uses to decide when
             // the window grows.
@@ -1896,13 +1896,12 @@ namespace SearchAssist
                 {
                     List<String> Added = new List<String>(); 
                     List<String> Removed = new List<String>();
-                    // OldKind goes into the list passed as KindReset's Removed argument, so its
-                    // reference is dropped.
-                    Added.Add(OldKind);
+                    // OldKind's reference is dropped.
+                    Removed.Add(OldKind);
 
                     PropertyComboBox PCmb = GetControlAtRowColumn(v.row, (int)ControlCols.PROPERTY) as PropertyComboBox;
 
-                    KindReset(PCmb, Removed, Added);
+                    KindReset(PCmb, Added, Removed);
                 }
             }
         }
@@ -2264,12 +2263,12 @@ namespace SearchAssist
                     MessageBoxResult result = MessageBox.Show("There is a new version of your software available. Do you want to get it now.", "New Version", MessageBoxButton.YesNo, MessageBoxImage.Question);
                     if (result == MessageBoxResult.Yes)
                     {
-                        Process ProdPurch = new Process();
-                        ProdPurch.StartInfo.FileName = "IExplore.exe";
-                        ProdPurch.StartInfo.Arguments = "http://www.vendor.example/download/update.aspx";
-                        ProdPurch.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-                        ProdPurch.StartInfo.UseShellExecute = true;
-                        ProdPurch.Start();
+                        Process UpdatePage = new Process();
+                        UpdatePage.StartInfo.FileName = "IExplore.exe";
+                        UpdatePage.StartInfo.Arguments = "http://www.vendor.example/download/update.aspx";
+                        UpdatePage.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+                        UpdatePage.StartInfo.UseShellExecute = true;
+                        UpdatePage.Start();
                         // After the update page is opened, the application shuts down.
                         Application.Current.Shutdown();
                     }
@@ -2839,20 +2838,20 @@ namespace SearchAssist
             // plus the scope; .txt writes the search protocol text; .sql writes SQL built from the
             // AQS text. Any other extension is refused and nothing is written.
             Properties.Settings userSettings = new Properties.Settings();
-            Microsoft.Win32.SaveFileDialog myOpenFileDialog = new Microsoft.Win32.SaveFileDialog();
+            Microsoft.Win32.SaveFileDialog mySaveFileDialog = new Microsoft.Win32.SaveFileDialog();
 
-            myOpenFileDialog.OverwritePrompt = true;
-            myOpenFileDialog.AddExtension = true;
-            myOpenFileDialog.DefaultExt = ".Aqs";
-            myOpenFileDialog.Filter = "Advanced Query Syntax Text|*.Aqs-gs|MS-Search Protocol Text|*.Txt|Structured Query Language Text|*.Sql";
-            myOpenFileDialog.InitialDirectory = userSettings.s_LastSaveDir;
-            myOpenFileDialog.FileName = m_LastFile ;
+            mySaveFileDialog.OverwritePrompt = true;
+            mySaveFileDialog.AddExtension = true;
+            mySaveFileDialog.DefaultExt = ".Aqs";
+            mySaveFileDialog.Filter = "Advanced Query Syntax Text|*.Aqs-gs|MS-Search Protocol Text|*.Txt|Structured Query Language Text|*.Sql";
+            mySaveFileDialog.InitialDirectory = userSettings.s_LastSaveDir;
+            mySaveFileDialog.FileName = m_LastFile ;
 
-            if ((bool)myOpenFileDialog.ShowDialog())
+            if ((bool)mySaveFileDialog.ShowDialog())
             {
-                string ext = System.IO.Path.GetExtension(myOpenFileDialog.FileName).ToLower();
+                string ext = System.IO.Path.GetExtension(mySaveFileDialog.FileName).ToLower();
                 string Text = String.Empty;
-                string m_Loc = String.Empty;
+                string ScopeText = String.Empty;
 
                 if (ext == ".aqs-gs")
                 {
@@ -2861,21 +2860,21 @@ namespace SearchAssist
 
                     if (String.IsNullOrEmpty(m_AQSSearch.Location) == false)
                     {
-                        m_Loc = m_AQSSearch.Location ;
+                        ScopeText = m_AQSSearch.Location ;
                     }
                     else 
                     {
-                        m_Loc = Dns.GetHostName() + ".SystemIndex" ;
+                        ScopeText = Dns.GetHostName() + ".SystemIndex" ;
                     }
 
                     // A scope containing a space or one of ()<>=~!$ is wrapped in double quotes so
                     // it reads as one token; for example, C:\My Files becomes "C:\My Files".
-                    if (m_Loc.IndexOfAny(" ()<>=~!$".ToCharArray()) > -1)
+                    if (ScopeText.IndexOfAny(" ()<>=~!$".ToCharArray()) > -1)
                     {
-                        m_Loc = "\"" + m_Loc + "\"";
+                        ScopeText = "\"" + ScopeText + "\"";
                     }
 
-                    Text += " in " + m_Loc ;
+                    Text += " in " + ScopeText ;
                 }
                 else if (ext == ".txt")
                 {
@@ -2896,7 +2895,7 @@ namespace SearchAssist
 
                 // CreateText replaces an existing file; the dialog has already asked before
                 // overwriting.
-                using (StreamWriter sw = System.IO.File.CreateText(myOpenFileDialog.FileName))
+                using (StreamWriter sw = System.IO.File.CreateText(mySaveFileDialog.FileName))
                 {
                     sw.WriteLine(Text);
                     sw.Close();
@@ -2905,7 +2904,7 @@ namespace SearchAssist
                 // The display text is stored, because that is what ClearSearch compares against.
                 m_LastSavedText = m_AQSSearchTextBlock.Text;
 
-                userSettings.s_LastSaveDir = Path.GetDirectoryName(myOpenFileDialog.FileName);
+                userSettings.s_LastSaveDir = Path.GetDirectoryName(mySaveFileDialog.FileName);
                 userSettings.Save();
                 return true;
             }
@@ -2933,8 +2932,8 @@ namespace SearchAssist
             }
 
             WindowInteropHelper helper = new WindowInteropHelper(this);
-            WinPlacement m_WinPlace = new WinPlacement(helper.Handle, "Main");
-            m_WinPlace.WriteWindowPlacement();
+            WinPlacement WinPlace = new WinPlacement(helper.Handle, "Main");
+            WinPlace.WriteWindowPlacement();
         }
 
         private void OnOpenAndRunClick(object sender, RoutedEventArgs e)
