@@ -29,8 +29,8 @@ namespace SearchAssist
             m_Parsed_Rows.Capacity = 25;
 
             String Selected_Text = string.Empty;
-            int idx, idx1;
-            int colPos, idxPos;
+            int andPos, orPos;
+            int conjunctionPos, conjunctionLength;
             string textMask = string.Empty;
             bool inQuote = false;
 
@@ -68,33 +68,34 @@ namespace SearchAssist
             while ((!String.IsNullOrEmpty(Aqs_Text)))
              {
                  // The mask is upper-cased first, so "and (" and "Or (" also split.
-                 if ((idx = textMask.ToUpper().IndexOf(" AND (")) == -1)
+                 if ((andPos = textMask.ToUpper().IndexOf(" AND (")) == -1)
                  {
                      // Int32.MaxValue marks "not found" so the other conjunction wins the
-                     // comparison. When neither is found, colPos fails the length test and the
-                     // rest becomes one row, so colPos + idxPos is never evaluated for it.
-                     idx = Int32.MaxValue;
+                     // comparison. When neither is found, conjunctionPos fails the length test
+                     // and the rest becomes one row, so conjunctionPos + conjunctionLength is
+                     // never evaluated for it.
+                     andPos = Int32.MaxValue;
                  }
-                 if ((idx1 = textMask.ToUpper().IndexOf(" OR (")) == -1)
+                 if ((orPos = textMask.ToUpper().IndexOf(" OR (")) == -1)
                  {
-                     idx1 = Int32.MaxValue;
+                     orPos = Int32.MaxValue;
                  }
-                 if (idx < idx1)
+                 if (andPos < orPos)
                  {
-                     colPos = idx;
+                     conjunctionPos = andPos;
                      // 4 and 3 are the lengths of " AND" and " OR", the part of the match kept in
                      // the row.
-                     idxPos = 4;
+                     conjunctionLength = 4;
                  }
                  else
                  {
-                     colPos = idx1;
-                     idxPos = 3;
+                     conjunctionPos = orPos;
+                     conjunctionLength = 3;
                  }
 
-                 if (colPos < Aqs_Text.Length)
+                 if (conjunctionPos < Aqs_Text.Length)
                  {
-                     Selected_Text = Aqs_Text.Substring(0, colPos + idxPos);
+                     Selected_Text = Aqs_Text.Substring(0, conjunctionPos + conjunctionLength);
                  }
                  else
                  {

@@ -461,7 +461,7 @@ namespace SearchAssist
             return s;
         }
 
-        public void GePreviewPropertyValues(string URL, string PrvProps, ref List<string> Values)
+        public void GetPreviewPropertyValues(string URL, string PrvProps, ref List<string> Values)
         {
             int index = 0;
             int count = 0;

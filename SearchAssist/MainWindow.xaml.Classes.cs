@@ -914,10 +914,10 @@ namespace SearchAssist
                         if (DTB != null)
                         {
                             // is there a "Watermark" property to query for ?
-                            PropertyInfo pi2 = DTB.GetType().GetProperty("Watermark", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                            if (pi2 != null)
+                            PropertyInfo WatermarkInfo = DTB.GetType().GetProperty("Watermark", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                            if (WatermarkInfo != null)
                             {
-                                s = (string)pi2.GetValue(DTB, null);
+                                s = (string)WatermarkInfo.GetValue(DTB, null);
                             }
                         }
                         // The watermark shown with nothing chosen reads "Select a date", which
@@ -943,10 +943,10 @@ namespace SearchAssist
                         if (DTB != null)
                         {
                             // is there a "Watermark" property to set ?
-                            PropertyInfo pi2 = DTB.GetType().GetProperty("Watermark", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                            if (pi2 != null)
+                            PropertyInfo WatermarkInfo = DTB.GetType().GetProperty("Watermark", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                            if (WatermarkInfo != null)
                             {
-                                pi2.SetValue(DTB, value, null);
+                                WatermarkInfo.SetValue(DTB, value, null);
                             }
                         }
                         else

@@ -21,7 +21,7 @@ namespace SearchAssist
 {
     public partial class ResultsWindow : Window
     {
-        private String m_si_OpenCmd = String.Empty;
+        private String m_OpenCmd = String.Empty;
         private Search m_Search;
         private Search_Result m_Result;
 
@@ -183,7 +183,7 @@ namespace SearchAssist
                 String kind = String.Empty;
                 String previewprops = String.Empty;
                 // Reset here so an earlier item's command cannot enable Open.
-                m_si_OpenCmd = String.Empty;
+                m_OpenCmd = String.Empty;
 
                 // Tries lowercase first, then uppercase, e.g. ".docx" then ".DOCX". If neither
                 // matches, all four values stay empty.
@@ -194,7 +194,7 @@ namespace SearchAssist
                                                         GetPreviewCLSIDString();
                     kind = MainWindow.m_SFT.GetKind();
                     previewprops = MainWindow.m_SFT.GetPreviewProps();
-                    m_si_OpenCmd = MainWindow.m_SFT.GetOpenCommand();
+                    m_OpenCmd = MainWindow.m_SFT.GetOpenCommand();
                 }
                 else if (MainWindow.m_SFT.MoveToValue
                                                ('.' + ext.ToUpper()) == true)
@@ -203,7 +203,7 @@ namespace SearchAssist
                                                         GetPreviewCLSIDString();
                     kind = MainWindow.m_SFT.GetKind();
                     previewprops = MainWindow.m_SFT.GetPreviewProps();
-                    m_si_OpenCmd = MainWindow.m_SFT.GetOpenCommand();
+                    m_OpenCmd = MainWindow.m_SFT.GetOpenCommand();
                 }
 
                 if (m_Result.Store == "mapi")
@@ -217,7 +217,7 @@ namespace SearchAssist
                     }
                 }
 
-                if (m_si_OpenCmd == String.Empty)
+                if (m_OpenCmd == String.Empty)
                 {
                     m_OpenResultBtn.IsEnabled = false;
                 }
@@ -319,10 +319,10 @@ namespace SearchAssist
                     List<String> vals = new List<String>();
                     // Values fill the eight lines in the order given by previewprops. vals must
                     // hold at least eight entries here.
-                    MainWindow.m_FPC.GePreviewPropertyValues(m_Result.Store + ":"
-                                                             + m_Result.Path + m_Result.URLName,
-                                                             previewprops,
-                                                             ref vals);
+                    MainWindow.m_FPC.GetPreviewPropertyValues(m_Result.Store + ":"
+                                                              + m_Result.Path + m_Result.URLName,
+                                                              previewprops,
+                                                              ref vals);
 
                     m_AdvProp1Txt.Text = vals[0];
                     m_AdvProp1Tip.Text = vals[0];

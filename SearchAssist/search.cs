@@ -19,7 +19,7 @@ namespace SearchAssist
     public class Search
     {
 
-        string m_LocaleSearchText = String.Empty;
+        string m_LocalSearchText = String.Empty;
         string m_AQSSearchText = String.Empty;
         string m_MSSearchText = String.Empty;
         string m_SQLSearchText = String.Empty;
@@ -53,8 +53,8 @@ namespace SearchAssist
 
         public string LocalText
         {
-            get { return m_LocaleSearchText; }
-            set { m_LocaleSearchText = value; }
+            get { return m_LocalSearchText; }
+            set { m_LocalSearchText = value; }
         }
 
         public string AQSText

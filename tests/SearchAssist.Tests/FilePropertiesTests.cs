@@ -8,7 +8,7 @@ namespace SearchAssist.Tests
 {
     /// <summary>
     /// Values in a query: File_Properties.FormatTextForAQS turns what the grid shows into what AQS
-    /// stores; the results window's preview lines come from GePreviewPropertyValues.
+    /// stores; the results window's preview lines come from GetPreviewPropertyValues.
     /// </summary>
     public class FilePropertiesTests
     {
@@ -40,9 +40,9 @@ namespace SearchAssist.Tests
                 Search_Result r = new Search_Result("file:" + file, String.Empty);
                 List<string> vals = new List<string>();
 
-                s_Properties.GePreviewPropertyValues(r.Store + ":" + r.Path + r.URLName,
-                                                     "prop:*System.ItemNameDisplay;System.Size;System.Title;System.FileExtension",
-                                                     ref vals);
+                s_Properties.GetPreviewPropertyValues(r.Store + ":" + r.Path + r.URLName,
+                                                      "prop:*System.ItemNameDisplay;System.Size;System.Title;System.FileExtension",
+                                                      ref vals);
 
                 Assert.Equal(8, vals.Count);
                 Assert.Equal("Name : notes.txt", vals[0]);
