@@ -370,9 +370,7 @@ namespace SearchAssist
 
         public string GetToolTipForProperty(string name)
         {
-            string s = string.Empty;
-            s = m_comFPS.GetPrompt(name);
-            return s;
+            return m_comFPS.GetPrompt(name);
         }
 
         public void GetValuesForProperty(string name, ref List<string> PropertyValues)

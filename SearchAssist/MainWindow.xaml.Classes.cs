@@ -1411,7 +1411,7 @@ namespace SearchAssist
                     Margin = new Thickness(5, 2, 2, 5) ;
                     HorizontalAlignment = HorizontalAlignment.Stretch;
                     VerticalAlignment = VerticalAlignment.Center;
-                    IntPtr hBitmap = SearchAssist.Properties.Resources.SearchFolderHS.GetHbitmap(); ;
+                    IntPtr hBitmap = SearchAssist.Properties.Resources.SearchFolderHS.GetHbitmap();
                     Int32Rect icoRect = new Int32Rect();
                     icoRect.X = 0;
                     icoRect.Y = 0;
@@ -1419,7 +1419,7 @@ namespace SearchAssist
                     // m_DefaultTypeImage.
                     icoRect.Width = SearchAssist.Properties.Resources.SearchFolderHS.Width;
                     icoRect.Height = SearchAssist.Properties.Resources.SearchFolderHS.Height;
-                    BitmapSource WinIcon = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, (IntPtr)0, icoRect, BitmapSizeOptions.FromEmptyOptions());
+                    BitmapSource WinIcon = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, icoRect, BitmapSizeOptions.FromEmptyOptions());
                     DeleteObject(hBitmap);
                     Image _image = new Image();
                     _image.Source = WinIcon;
@@ -1602,13 +1602,13 @@ namespace SearchAssist
                     Margin = new Thickness(5, 2, 2, 5);
                     HorizontalAlignment = HorizontalAlignment.Stretch;
                     VerticalAlignment = VerticalAlignment.Center;
-                    IntPtr hBitmap = SearchAssist.Properties.Resources.SearchFolderHS.GetHbitmap(); ;
+                    IntPtr hBitmap = SearchAssist.Properties.Resources.SearchFolderHS.GetHbitmap();
                     Int32Rect icoRect = new Int32Rect();
                     icoRect.X = 0;
                     icoRect.Y = 0;
                     icoRect.Width = SearchAssist.Properties.Resources.SearchFolderHS.Width;
                     icoRect.Height = SearchAssist.Properties.Resources.SearchFolderHS.Height;
-                    BitmapSource WinIcon = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, (IntPtr)0, icoRect, BitmapSizeOptions.FromEmptyOptions());
+                    BitmapSource WinIcon = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, icoRect, BitmapSizeOptions.FromEmptyOptions());
                     DeleteObject(hBitmap);
                     Image _image = new Image();
                     _image.Source = WinIcon;

@@ -77,7 +77,7 @@ namespace SearchAssist
         {
             if (m_Preview.HasPreview() == true)
             {
-                PostMessage(m_hwndHostHandle, (int)0x0007 // WM_SETFOCUS
+                PostMessage(m_hwndHostHandle, 0x0007 // WM_SETFOCUS
                                             , 0
                                             , 0);
 
@@ -97,9 +97,9 @@ namespace SearchAssist
         private IntPtr PreviewHost_MessageHook(IntPtr hwnd, int msg, System.IntPtr wParam, IntPtr lParam, ref bool handled)
         {
 
-            if (msg == (int)0x0100) // WM_KEYDOWN
+            if (msg == 0x0100) // WM_KEYDOWN
             {
-                if (wParam.ToInt32() == (int)0x09) // TAB
+                if (wParam.ToInt32() == 0x09) // TAB
                 {
                     TraversalRequest tRequest = new TraversalRequest(FocusNavigationDirection.Next);
                     IKeyboardInputSink keyboardSink = this;

@@ -405,7 +405,7 @@ namespace SearchAssist
 
         private void OnCloseBtn_Click(object sender, RoutedEventArgs e)
         {
-            ((Window)this).Close();
+            this.Close();
         }
     }
 }

@@ -89,7 +89,6 @@ namespace SearchAssist
         public void WriteWindowPlacement()
         {
             WINDOWPLACEMENT wndPos = new WINDOWPLACEMENT();
-            wndPos = new WINDOWPLACEMENT();
             try
             {
                 GetWindowPlacement(m_HWnd, out wndPos);
@@ -157,7 +156,6 @@ namespace SearchAssist
         public void ReadWindowPlacement()
         {
             WINDOWPLACEMENT wndPos = new WINDOWPLACEMENT();
-            wndPos = new WINDOWPLACEMENT();
             try
             {
                 Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal);

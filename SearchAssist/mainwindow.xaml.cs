@@ -65,7 +65,7 @@ namespace SearchAssist
             icoRect.Width = 16;
             icoRect.Height = 16;
             IntPtr hBitmap =  SearchAssist.Properties.Resources.SearchFolderHS.GetHbitmap(); 
-            m_DefaultTypeImage = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, (IntPtr)0, icoRect, BitmapSizeOptions.FromEmptyOptions());
+            m_DefaultTypeImage = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, icoRect, BitmapSizeOptions.FromEmptyOptions());
             DeleteObject(hBitmap);
 
             // m_AQSSearch must exist before the first row is added, because OperatorComboBox fills
@@ -866,7 +866,7 @@ namespace SearchAssist
                 if ((Grid.GetRow(m_SearchGrid.Children[i]) == row) &&
                     (Grid.GetColumn(m_SearchGrid.Children[i]) == col))
                 {
-                    return (System.Windows.UIElement)m_SearchGrid.Children[i] ;
+                    return m_SearchGrid.Children[i] ;
                 }
             }
             return null;
@@ -1075,7 +1075,7 @@ namespace SearchAssist
 
             // Empty results become null and everything else is trimmed, so callers test only for
             // null or empty.
-            return String.IsNullOrEmpty(Text) == true ? (String)null : Text.Trim() ; 
+            return String.IsNullOrEmpty(Text) == true ? null : Text.Trim() ; 
 
         } // GetGridControlText
 
@@ -1156,7 +1156,7 @@ namespace SearchAssist
                 }
             }
 
-            return String.IsNullOrEmpty(Text) == true ? (String)null : Text.Trim();
+            return String.IsNullOrEmpty(Text) == true ? null : Text.Trim();
         } // GetGridControlTextForAQS
 
         //
@@ -1236,7 +1236,7 @@ namespace SearchAssist
                 }
             }
 
-            return String.IsNullOrEmpty(Text) == true ? (String)null : Text.Trim();
+            return String.IsNullOrEmpty(Text) == true ? null : Text.Trim();
         } // GetGridControlTextForMS
 
         //
@@ -1446,7 +1446,7 @@ namespace SearchAssist
             string BadStartCharacters = "`!@#$%^&_:;'/|";
             string IllegalStartCharacters = "!@#$%^&_:;'/|~*()-+=\"<>.";
             
-            string SWD = (m_SearchWords.Text).Trim();;
+            string SWD = m_SearchWords.Text.Trim();
 
             // A whole search of one character from IllegalStartCharacters is refused outright.
             if ((SWD.Length == 1) &&
@@ -2246,7 +2246,7 @@ namespace SearchAssist
                 Assembly assem = Assembly.GetAssembly(typeof(AboutWindow));
                 AssemblyName an = assem.GetName();
 
-                string WorkingDirectory = String.Copy(assem.Location);
+                string WorkingDirectory = assem.Location;
                 Web.UseDefaultCredentials = true;
                 Web.DownloadFile(FileUri, Path.GetDirectoryName(WorkingDirectory) + @"\Version.txt");
 
@@ -2951,7 +2951,7 @@ namespace SearchAssist
             OpenReadFile(m_RecentFilesCollection[Index].RecentFileFullPath);
 
             Properties.Settings userSettings = new Properties.Settings();
-            userSettings.s_LastOpenDir =Path.GetDirectoryName(m_RecentFilesCollection[Index].RecentFileFullPath); ;
+            userSettings.s_LastOpenDir =Path.GetDirectoryName(m_RecentFilesCollection[Index].RecentFileFullPath);
             userSettings.Save();
 
             m_LastFile = Path.GetFileNameWithoutExtension(m_RecentFilesCollection[Index].RecentFileFullPath);

@@ -207,9 +207,9 @@ namespace SearchAssist
                 // single space. The last-issued text is recorded only if building the SQL did not
                 // throw.
                 BuildSqlText(m_SearchWords + ' ' + m_AQSSearchText);
-                ((App)Application.Current).m_LastIssuedSearchText = m_SearchWords + ' ' + m_AQSSearchText;;
+                ((App)Application.Current).m_LastIssuedSearchText = m_SearchWords + ' ' + m_AQSSearchText;
 
-                OleDbConnection ObjConnection = null; ;
+                OleDbConnection ObjConnection = null;
                 OleDbCommand ObjCommand = null;
 
                 // Create and open connection

@@ -15,29 +15,29 @@ namespace SylaTix
 
 			tmp = null;
 			byte[] bytes = new byte[16];
-			bytes[0] = (byte)222;
-			bytes[1] = (byte)196;
-			bytes[2] = (byte)74;
-			bytes[3] = (byte)129;
-			bytes[4] = (byte)18;
-			bytes[5] = (byte)0;
-			bytes[6] = (byte)228;
-			bytes[7] = (byte)74;
-			bytes[8] = (byte)130;
-			bytes[9] = (byte)29;
-			bytes[10] = (byte)186;
-			bytes[11] = (byte)19;
-			bytes[12] = (byte)68;
-			bytes[13] = (byte)28;
-			bytes[14] = (byte)206;
-			bytes[15] = (byte)160;
+			bytes[0] = 222;
+			bytes[1] = 196;
+			bytes[2] = 74;
+			bytes[3] = 129;
+			bytes[4] = 18;
+			bytes[5] = 0;
+			bytes[6] = 228;
+			bytes[7] = 74;
+			bytes[8] = 130;
+			bytes[9] = 29;
+			bytes[10] = 186;
+			bytes[11] = 19;
+			bytes[12] = 68;
+			bytes[13] = 28;
+			bytes[14] = 206;
+			bytes[15] = 160;
 			// Guid(byte[]) needs exactly 16 bytes and reads the first eight as little-endian
 			// fields, so reordering them changes the identifier.
 			guid = new System.Guid(bytes);
 			// A failing result from the container surfaces as an exception, leaving the connection
 			// point and listener list unset.
 			m_ConnectionPointContainer.FindConnectionPoint(ref guid, out tmp);
-			this.m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)tmp;
+			this.m_ConnectionPoint = tmp;
 			this.m_aEventSinkHelpers = new ArrayList();
 		}
 		public _IShell_PreviewFileEvents_EventProvider(object container)
