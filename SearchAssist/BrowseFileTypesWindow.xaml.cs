@@ -82,7 +82,7 @@ namespace SearchAssist
             GridView gridView = (GridView)m_TypesLtv.View;
 
             // Header of the sorted column
-            gridView.Columns[0].HeaderTemplate = (DataTemplate)this.Resources["ExtensionHdrSelectedAsc"];
+            gridView.Columns[(int)SelectedColumns.Extension].HeaderTemplate = (DataTemplate)this.Resources["ExtensionHdrSelectedAsc"];
 
             // Focus list view
             m_TypesLtv.Focus();
@@ -200,14 +200,14 @@ namespace SearchAssist
                     // To descending
                     m_TypesLtvVwSrc.SortDescriptions.Clear();
                     m_TypesLtvVwSrc.SortDescriptions.Add(new SortDescription("Description", ListSortDirection.Descending));
-                    gridView.Columns[1].HeaderTemplate = (DataTemplate)this.Resources["DescriptionHdrSelectedDesc"];
+                    gridView.Columns[(int)SelectedColumns.Description].HeaderTemplate = (DataTemplate)this.Resources["DescriptionHdrSelectedDesc"];
                 }
                 else
                 {
                     // To ascending
                     m_TypesLtvVwSrc.SortDescriptions.Clear();
                     m_TypesLtvVwSrc.SortDescriptions.Add(new SortDescription("Description", ListSortDirection.Ascending));
-                    gridView.Columns[1].HeaderTemplate = (DataTemplate)this.Resources["DescriptionHdrSelectedAsc"];
+                    gridView.Columns[(int)SelectedColumns.Description].HeaderTemplate = (DataTemplate)this.Resources["DescriptionHdrSelectedAsc"];
                 }
 
                 return;
@@ -218,8 +218,8 @@ namespace SearchAssist
             m_TypesLtvVwSrc.SortDescriptions.Add(new SortDescription("Description", ListSortDirection.Ascending));
 
             // Description header as selected, extension header not
-            gridView.Columns[1].HeaderTemplate = (DataTemplate)this.Resources["DescriptionHdrSelectedAsc"];
-            gridView.Columns[0].HeaderTemplate = (DataTemplate)this.Resources["ExtensionHdr"];
+            gridView.Columns[(int)SelectedColumns.Description].HeaderTemplate = (DataTemplate)this.Resources["DescriptionHdrSelectedAsc"];
+            gridView.Columns[(int)SelectedColumns.Extension].HeaderTemplate = (DataTemplate)this.Resources["ExtensionHdr"];
 
             // Currently selected column
             m_SelectedColumn = SelectedColumns.Description;
@@ -238,14 +238,14 @@ namespace SearchAssist
                     // To descending
                     m_TypesLtvVwSrc.SortDescriptions.Clear();
                     m_TypesLtvVwSrc.SortDescriptions.Add(new SortDescription("Extension", ListSortDirection.Descending));
-                    gridView.Columns[0].HeaderTemplate = (DataTemplate)this.Resources["ExtensionHdrSelectedDesc"];
+                    gridView.Columns[(int)SelectedColumns.Extension].HeaderTemplate = (DataTemplate)this.Resources["ExtensionHdrSelectedDesc"];
                 }
                 else
                 {
                     // To ascending
                     m_TypesLtvVwSrc.SortDescriptions.Clear();
                     m_TypesLtvVwSrc.SortDescriptions.Add(new SortDescription("Extension", ListSortDirection.Ascending));
-                    gridView.Columns[0].HeaderTemplate = (DataTemplate)this.Resources["ExtensionHdrSelectedAsc"];
+                    gridView.Columns[(int)SelectedColumns.Extension].HeaderTemplate = (DataTemplate)this.Resources["ExtensionHdrSelectedAsc"];
                 }
 
                 return;
@@ -256,8 +256,8 @@ namespace SearchAssist
             m_TypesLtvVwSrc.SortDescriptions.Add(new SortDescription("Extension", ListSortDirection.Ascending));
 
             // Extension header as selected, description header not
-            gridView.Columns[0].HeaderTemplate = (DataTemplate)this.Resources["ExtensionHdrSelectedAsc"];
-            gridView.Columns[1].HeaderTemplate = (DataTemplate)this.Resources["DescriptionHdr"];
+            gridView.Columns[(int)SelectedColumns.Extension].HeaderTemplate = (DataTemplate)this.Resources["ExtensionHdrSelectedAsc"];
+            gridView.Columns[(int)SelectedColumns.Description].HeaderTemplate = (DataTemplate)this.Resources["DescriptionHdr"];
 
             // Currently selected column
             m_SelectedColumn = SelectedColumns.Extension;

@@ -575,23 +575,22 @@ namespace SearchAssist
         {
             if (Ctrl != null)
             {
-                // The column number picks the control type. 0 is the left parenthesis, 1 the
-                // property, 2 the operator, 3 the value (any of seven kinds, told apart by type
-                // name), 4 the right parenthesis, 5 the conjunction, 6 delete and 7 insert.
+                // The column picks the control type. The value column holds any of seven kinds,
+                // told apart by type name.
                 switch (col)
                 {
-                    case 0:
+                    case (int)ControlCols.LEFT_PAREN:
                         (Ctrl as LeftParenthesisBtn).row = row;
                         break;
-                    case 1:
+                    case (int)ControlCols.PROPERTY:
                         (Ctrl as PropertyComboBox).row = row;
                         (Ctrl as PropertyComboBox).SetTabIndex();
                         break;
-                    case 2:
+                    case (int)ControlCols.OPERATOR:
                         (Ctrl as OperatorComboBox).row = row;
                         (Ctrl as OperatorComboBox).SetTabIndex();
                         break;
-                    case 3:
+                    case (int)ControlCols.VALUE:
                         if (Ctrl.GetType().Name == "ValueComboBox")
                         {
                             (Ctrl as ValueComboBox).row = row;
@@ -628,17 +627,17 @@ namespace SearchAssist
                             (Ctrl as ValueFileTypeSelect).SetTabIndex();
                         }
                         break;
-                    case 4:
+                    case (int)ControlCols.RIGHT_PAREN:
                         (Ctrl as RightParenthesisBtn).row = row;
                         break;
-                    case 5:
+                    case (int)ControlCols.CONJUNCTION:
                         (Ctrl as LogicalComboBox).row = row;
                         (Ctrl as LogicalComboBox).SetTabIndex();
                         break;
-                    case 6:
+                    case (int)ControlCols.REMOVE_ROW:
                         (Ctrl as DeleteRowBtn).row = row;
                         break;
-                    case 7:
+                    case (int)ControlCols.ADD_ROW:
                         (Ctrl as InsertRowBtn).row = row;
                         break;
                 }
@@ -657,16 +656,16 @@ namespace SearchAssist
 
             for (int NewRow = row + 1; NewRow < limit; NewRow++)
             {
-                RemoveControlAtRowColumn(NewRow, 0);
-                RemoveControlAtRowColumn(NewRow, 1);
-                RemoveControlAtRowColumn(NewRow, 2);
-                RemoveControlAtRowColumn(NewRow, 3);
-                RemoveControlAtRowColumn(NewRow, 4);
-                RemoveControlAtRowColumn(NewRow, 5);
-                if (GetControlAtRowColumn(NewRow, 6) != null)
-                { RemoveControlAtRowColumn(NewRow, 6); }
-                if (GetControlAtRowColumn(NewRow, 7) != null)
-                { RemoveControlAtRowColumn(NewRow, 7); }
+                RemoveControlAtRowColumn(NewRow, (int)ControlCols.LEFT_PAREN);
+                RemoveControlAtRowColumn(NewRow, (int)ControlCols.PROPERTY);
+                RemoveControlAtRowColumn(NewRow, (int)ControlCols.OPERATOR);
+                RemoveControlAtRowColumn(NewRow, (int)ControlCols.VALUE);
+                RemoveControlAtRowColumn(NewRow, (int)ControlCols.RIGHT_PAREN);
+                RemoveControlAtRowColumn(NewRow, (int)ControlCols.CONJUNCTION);
+                if (GetControlAtRowColumn(NewRow, (int)ControlCols.REMOVE_ROW) != null)
+                { RemoveControlAtRowColumn(NewRow, (int)ControlCols.REMOVE_ROW); }
+                if (GetControlAtRowColumn(NewRow, (int)ControlCols.ADD_ROW) != null)
+                { RemoveControlAtRowColumn(NewRow, (int)ControlCols.ADD_ROW); }
                 // Each removed row gives back its height plus the 0.1 that was added when it was
                 // created, so the grid and the window shrink by what they grew.
                 HeightToRemove += m_SearchGrid.RowDefinitions[NewRow].ActualHeight + 0.1;
@@ -802,16 +801,16 @@ namespace SearchAssist
             }
 
             int limit = m_SearchGrid.RowDefinitions.Count;
-            RemoveControlAtRowColumn(row, 0);
-            RemoveControlAtRowColumn(row, 1);
-            RemoveControlAtRowColumn(row, 2);
-            RemoveControlAtRowColumn(row, 3);
-            RemoveControlAtRowColumn(row, 4);
-            RemoveControlAtRowColumn(row, 5);
-            if (GetControlAtRowColumn(row, 6) != null)
-            { RemoveControlAtRowColumn(row, 6); }
-            if (GetControlAtRowColumn(row, 7) != null)
-            { RemoveControlAtRowColumn(row, 7); }
+            RemoveControlAtRowColumn(row, (int)ControlCols.LEFT_PAREN);
+            RemoveControlAtRowColumn(row, (int)ControlCols.PROPERTY);
+            RemoveControlAtRowColumn(row, (int)ControlCols.OPERATOR);
+            RemoveControlAtRowColumn(row, (int)ControlCols.VALUE);
+            RemoveControlAtRowColumn(row, (int)ControlCols.RIGHT_PAREN);
+            RemoveControlAtRowColumn(row, (int)ControlCols.CONJUNCTION);
+            if (GetControlAtRowColumn(row, (int)ControlCols.REMOVE_ROW) != null)
+            { RemoveControlAtRowColumn(row, (int)ControlCols.REMOVE_ROW); }
+            if (GetControlAtRowColumn(row, (int)ControlCols.ADD_ROW) != null)
+            { RemoveControlAtRowColumn(row, (int)ControlCols.ADD_ROW); }
 
             // More than two definitions means more than one data row: the rows below shift up by
             // one and the last RowDefinition is removed. With a single row, the emptied row 1 gets
@@ -2088,7 +2087,7 @@ namespace SearchAssist
             {
                 if (m_SAMainMenu.Visibility != Visibility.Visible)
                 {
-                    this.Height += 20;
+                    this.Height += m_MenuHeight;
                 }
                 m_SAMainMenu.Visibility = Visibility.Visible;
                 m_MenuOffset = m_MenuHeight;
@@ -2098,7 +2097,7 @@ namespace SearchAssist
             {
                 if (m_SAMainMenu.Visibility == Visibility.Visible)
                 {
-                    this.Height -= 20;
+                    this.Height -= m_MenuHeight;
                 }
                 m_SAMainMenu.Visibility = Visibility.Collapsed;
                 m_MenuOffset = 0;
