@@ -52,10 +52,10 @@ namespace SearchAssist
         public static extern short GetKeyState(int keyCode);
 
         // Public fields
-        // Selected file extension to return to ConfigurationWindow
+        // Selected file extension to return to the grid's file type button
         public String m_SelectedExt = String.Empty;
 
-        // Selected file description to return to ConfigurationWindow
+        // Selected file description to return to the grid's file type button
         public String m_SelectedDesc = String.Empty;
 
         // Filter
